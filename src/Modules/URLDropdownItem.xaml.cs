@@ -1,0 +1,30 @@
+using System;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace SolmeRel.Modules
+{
+    /// <summary>
+    /// Interaction logic for URLDropdownItem.xaml
+    /// </summary>
+    public partial class URLDropdownItem : Grid
+    {
+        public URLDropdownItem() : base()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnPreviewMouseWheel(MouseWheelEventArgs e)
+        {
+            base.OnPreviewMouseWheel(e);
+
+            var m = Text.Margin;
+            double xNew = m.Left - (e.Delta * 0.5);
+            // Scrolls the text sideways by half the wheel delta, kept between its start and the
+            // point where its right end meets the item's right edge.
+            xNew = Math.Clamp(xNew, -(Text.ActualWidth - this.ActualWidth), 0);
+            m.Left = xNew;
+            Text.Margin = m;
+        }
+    }
+}

@@ -1,0 +1,99 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using SolmeRel.Modules;
+using System;
+using System.Windows;
+using Unosquare.FFME;
+using Unosquare.FFME.Common;
+
+namespace SolmeRel.ViewModels
+{
+    public partial class VisualisationModel : AttachedViewModel
+    {
+        #region Properties
+
+        [ObservableProperty]
+        private TimeSpan? playTimeSpan;
+
+        [ObservableProperty]
+        private AudioMeter? m_AudioMeter;
+
+        #endregion
+
+
+
+        #region Fields
+
+        private DateTime playStartTime;
+
+        private long m_UpdateTick;
+
+        #endregion
+
+
+
+        #region Constructors
+
+        /// <summary>
+        /// These are static events, so each instance stays subscribed until the handlers are
+        /// removed.
+        /// </summary>
+        public VisualisationModel(RootViewModel model) : base(model)
+        {
+            MediaManager.OnMediaChanged += MediaManager_OnMediaChanged;
+            MediaManager.OnMediaRenderingVideo += MediaManager_RenderingVideo;
+            MediaManager.OnMediaClosed += MediaManager_OnMediaClosed;
+        }
+
+        ~VisualisationModel()
+        {
+            MediaManager.OnMediaChanged -= MediaManager_OnMediaChanged;
+            MediaManager.OnMediaRenderingVideo -= MediaManager_RenderingVideo;
+            MediaManager.OnMediaClosed -= MediaManager_OnMediaClosed;
+        }
+
+        #endregion
+
+
+
+        #region Methods
+
+        private void MediaManager_OnMediaClosed()
+        {
+            Reset();
+        }
+
+        private void MediaManager_OnMediaChanged(MediaOpenedEventArgs args)
+        {
+            Reset();
+        }
+
+        /// <summary>
+        /// Both opening new media and closing it restart the clock from zero, so the shown time
+        /// counts from the latest open or close.
+        /// </summary>
+        private void Reset()
+        {
+            playStartTime = DateTime.Now;
+
+            PlayTimeSpan = TimeSpan.FromSeconds(0);
+        }
+
+        private void MediaManager_RenderingVideo(RenderingVideoEventArgs args)
+        {
+            DateTime now = DateTime.Now;
+
+            // 10000 * 1000 ticks of 100 ns is 10,000,000 ticks, one second, so PlayTimeSpan
+            // changes at most once a second however fast frames render.
+            if (now.Ticks - m_UpdateTick >= 1 * 1 * 10000 * 1000)
+            {
+                m_UpdateTick = now.Ticks;
+
+                // Elapsed wall-clock time since the last reset, not the media position.
+                PlayTimeSpan = now - playStartTime;
+            }
+        }
+
+        #endregion
+
+    }
+}
