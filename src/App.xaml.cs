@@ -34,7 +34,7 @@ namespace SolmeRel
             // Subscribed before any theme is applied, so the first SetTheme call in OnStartup
             // already swaps the style dictionary.
             Theme.Changed += Theme_Changed;
-            LocalizationResourceManager.Current.Init(Properties.Resources.ResourceManager);
+            LocalizationResourceManager.Current.Init(SolmeRel.Properties.Resources.ResourceManager);
         }
 
         /// <summary>
