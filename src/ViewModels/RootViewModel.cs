@@ -242,14 +242,14 @@ namespace SolmeRel.ViewModels
 
                 string filePath = Path.Combine(folderPath, fileName);
                 // An existing file gets a " (n)" suffix with n from 0 up to SimilarSnapshotLimit -
-                // 1. The suffix goes after the ".png" extension, e.g. "Picture_x.png (0)". When
+                // 1. The suffix goes before the ".png" extension, e.g. "Picture_x (0).png". When
                 // every candidate exists the snapshot is not saved.
                 if (File.Exists(filePath))
                 {
                     int index = 0;
                     for (; index < Constants.SimilarSnapshotLimit; index++)
                     {
-                        filePath = Path.Combine(folderPath, $"{fileName} ({index})");
+                        filePath = Path.Combine(folderPath, $"{Path.GetFileNameWithoutExtension(fileName)} ({index}){Path.GetExtension(fileName)}");
                         if (!File.Exists(filePath))
                         {
                             break;
