@@ -73,7 +73,7 @@ public sealed partial class PlayListDialogViewModel : ObservableObject
 	/// Choices for SRT stream mode
 	/// </summary>
 	[ObservableProperty]
-	public partial IList<string> SrtModes { get; set; } = ["caller", "listener", "rendzevous",];
+	public partial IList<string> SrtModes { get; set; } = ["caller", "listener", "rendezvous",];
 
 	/// <summary>
 	/// 输入的地址

@@ -168,9 +168,10 @@ namespace SolmeRel.ViewModels
         }
 
         [RelayCommand]
-        internal static void ToggleInformation()
+        internal void ToggleInformation()
         {
             FFME.MediaManager.ToggleInfo();
+            InfoVisibility = InfoVisibility == Visibility.Visible ? Visibility.Hidden : Visibility.Visible;
         }
 
         [RelayCommand]

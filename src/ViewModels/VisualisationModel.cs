@@ -2,6 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using SolmeRel.Modules;
 using System;
 using System.Windows;
+using System.Windows.Media;
 using Unosquare.FFME;
 using Unosquare.FFME.Common;
 
@@ -56,6 +57,22 @@ namespace SolmeRel.ViewModels
 
 
         #region Methods
+
+        /// <summary>
+        /// The audio meter is made once, when the window has loaded, on the UI thread that draws it.
+        /// </summary>
+        internal override void OnApplicationLoaded()
+        {
+            AudioMeter = new AudioMeter
+            {
+                MeterBrush = new LinearGradientBrush(new GradientStopCollection
+                {
+                    new GradientStop(Colors.LimeGreen, 0),
+                    new GradientStop(Colors.Yellow, 0.7),
+                    new GradientStop(Colors.Red, 1),
+                }, 0)
+            };
+        }
 
         private void MediaManager_OnMediaClosed()
         {
