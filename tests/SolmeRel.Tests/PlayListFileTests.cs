@@ -28,9 +28,8 @@ public class PlayListFileTests
         Assert.Equal("Studio", read.Name);
         Assert.Equal("239.8.8.8:53165", read.Url);
         Assert.Equal(
-            JsonSerializer.Serialize(item.Data),
-            JsonSerializer.Serialize(read.Data));
-        Assert.Equal("listener", read.Data.SrtMode);
-        Assert.Equal("1000", read.Data.UdpFifoSize);
+            ("mpegts udp", "192.0.2.10", "listener", "120000", "1000000", "live/1", "65536", "1000"),
+            (read.Data.Format, read.Data.Interface, read.Data.SrtMode, read.Data.SrtLatency, read.Data.SrtMaxbw,
+                read.Data.SrtStreamId, read.Data.UdpBufferSize, read.Data.UdpFifoSize));
     }
 }

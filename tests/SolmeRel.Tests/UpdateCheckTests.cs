@@ -27,7 +27,7 @@ public class UpdateCheckTests
     }
 
     [Fact]
-    public async Task A_newer_version_is_offered_and_can_be_skipped_and_a_failed_check_keeps_the_offer()
+    public async Task A_newer_version_is_offered_skipped_or_put_off_and_a_failed_check_keeps_the_offer()
     {
         var updates = AppUpdateService.Instance;
         WriteFeed("1.1.0", [1, 2, 3]);
@@ -43,11 +43,19 @@ public class UpdateCheckTests
         Assert.True(updates.IsOfferSkipped);
         Assert.False(updates.ShouldPrompt);
 
+        // A skip holds only for that version; RemindLater holds off the next one.
+        WriteFeed("1.1.1", [1, 2, 3, 4]);
+        await updates.CheckAsync();
+        Assert.False(updates.IsOfferSkipped);
+        Assert.True(updates.ShouldPrompt);
+        updates.RemindLater();
+        Assert.False(updates.ShouldPrompt);
+
         File.WriteAllText(Path.Combine(TestSetup.FeedFolder, "releases.win-x64.json"), "{ not json");
         await updates.CheckAsync();
 
         Assert.NotNull(updates.LastCheckFailure);
-        Assert.Equal("1.1.0", updates.Offer?.Version.ToString());
+        Assert.Equal("1.1.1", updates.Offer?.Version.ToString());
     }
 
     [Fact]
