@@ -17,6 +17,7 @@ public sealed class UpdateClientOptions
     public required UpdateStateStore State { get; init; }
     public SemanticVersion? CurrentVersion { get; init; }
     public Func<string>? Locale { get; init; }
+    /// <summary>Not called by this stand-in: a failed check is thrown, and the caller logs it there.</summary>
     public Action<string, Exception?>? Log { get; init; }
 }
 
@@ -30,7 +31,7 @@ public sealed class UpdateClient(UpdateClientOptions options)
     public UpdateState State => options.State.State;
 
     /// <summary>
-    /// An offer only for a version newer than the current one. A failed check is logged, remembered for
+    /// An offer only for a version newer than the current one. A failed check is remembered for
     /// IsChecksFailingFor and thrown again.
     /// </summary>
     public async Task<UpdateOffer?> CheckAsync(CancellationToken ct = default)
@@ -52,7 +53,6 @@ public sealed class UpdateClient(UpdateClientOptions options)
         catch (Exception ex) when (ex is not OperationCanceledException)
         {
             options.State.Update(s => s.FailingSinceUtc ??= DateTimeOffset.UtcNow);
-            options.Log?.Invoke("Update check failed", ex);
             throw;
         }
     }
