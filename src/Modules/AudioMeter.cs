@@ -28,6 +28,10 @@ namespace SolmeRel.Modules
 		private static int m_totalMeters;
 		private bool m_attached;
 
+		private readonly Action<RenderingAudioEventArgs> m_renderingAudio;
+		private readonly Action<MediaOpenedEventArgs> m_mediaChanged;
+		private readonly Action m_mediaClosed;
+
 		private LinearGradientBrush m_MeterBrush, m_internalBrush;
 		public LinearGradientBrush MeterBrush
 		{
@@ -67,6 +71,13 @@ namespace SolmeRel.Modules
 			Bitmap = bitmap ?? new(2048, 40, DPI, DPI, PixelFormats.Pbgra32);
 			drawingVisual = new();
 
+			// The static media events reach the meter through a weak reference, so a meter that is
+			// dropped while enabled is still collected and its finalizer detaches it.
+			var self = new WeakReference<AudioMeter>(this);
+			m_renderingAudio = args => { if (self.TryGetTarget(out var it)) it.MediaManager_RenderingAudio(args); };
+			m_mediaChanged = args => { if (self.TryGetTarget(out var it)) it.MediaManager_OnMediaChanged(args); };
+			m_mediaClosed = () => { if (self.TryGetTarget(out var it)) it.MediaManager_OnMediaClosed(); };
+
 			if (enabled)
 			{
 				m_Update = true;
@@ -97,9 +108,9 @@ namespace SolmeRel.Modules
 			if (m_attached) return;
 			m_attached = true;
 
-			MediaManager.OnMediaRenderingAudio += MediaManager_RenderingAudio;
-			MediaManager.OnMediaChanged += MediaManager_OnMediaChanged;
-			MediaManager.OnMediaClosed += MediaManager_OnMediaClosed;
+			MediaManager.OnMediaRenderingAudio += m_renderingAudio;
+			MediaManager.OnMediaChanged += m_mediaChanged;
+			MediaManager.OnMediaClosed += m_mediaClosed;
 			// Only the first attached meter subscribes the static sample handler, so samples are
 			// decoded once however many meters exist.
 			if (++m_totalMeters == 1)
@@ -112,9 +123,9 @@ namespace SolmeRel.Modules
 			if (!m_attached) return;
 			m_attached = false;
 
-			MediaManager.OnMediaRenderingAudio -= MediaManager_RenderingAudio;
-			MediaManager.OnMediaChanged -= MediaManager_OnMediaChanged;
-			MediaManager.OnMediaClosed -= MediaManager_OnMediaClosed;
+			MediaManager.OnMediaRenderingAudio -= m_renderingAudio;
+			MediaManager.OnMediaChanged -= m_mediaChanged;
+			MediaManager.OnMediaClosed -= m_mediaClosed;
 
 			// The last detached meter removes the static handler; the shared count is what keeps
 			// it to a single subscription.

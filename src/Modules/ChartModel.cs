@@ -174,8 +174,8 @@ namespace SolmeRel.Modules
             void RenderGraph(int renderWidthClamp, int renderHeightClamp, double minValue, double valueDelta)
             {
                 Color lineColor = LineColor;
-                // Takes the alpha from the control's Opacity, not from LineOpacity.
-                lineColor.ScA = (float)Opacity;
+                // Takes the alpha from LineOpacity; the control's Opacity is applied by WPF itself.
+                lineColor.ScA = (float)LineOpacity;
 
                 if (m_chart.Units.Count == 0)
                 {
@@ -327,8 +327,8 @@ namespace SolmeRel.Modules
 
             if (GetValue(ValueConverterProperty) is IValueConverter valueConverter)
             {
-                MinimalValueText = (valueConverter.Convert(minValue, typeof(double), null, null))!.ToString() ?? string.Empty;
-                MaximalValueText = (valueConverter.Convert(maxValue, typeof(double), null, null))!.ToString() ?? string.Empty;
+                MinimalValueText = (valueConverter.Convert(minValue, typeof(string), null, null))!.ToString() ?? string.Empty;
+                MaximalValueText = (valueConverter.Convert(maxValue, typeof(string), null, null))!.ToString() ?? string.Empty;
             }
 
             // Labels are looked up again because the Content children may have changed since
@@ -352,8 +352,8 @@ namespace SolmeRel.Modules
                 );
 
             RenderGraph(  renderWidthClamp,   renderHeightClamp,   minValue,   valueDelta);
-            // The bitmap is stretched to the control's size, run through RenderTransform.
-            context.DrawImage(m_bitmap, RenderTransform.TransformBounds(new Rect(new(ActualWidth, ActualHeight))));
+            // The bitmap is stretched to the control's size; WPF applies RenderTransform itself.
+            context.DrawImage(m_bitmap, new Rect(new(ActualWidth, ActualHeight)));
         }
 
         void Theme_ThemeChanged(ThemeType theme, Color accent)

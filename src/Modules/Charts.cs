@@ -97,7 +97,6 @@ namespace SolmeRel.Modules
 				// This is the number of units that remain after expired ones are dropped, and zero
 				// means the chart starts fresh.
 				int chartLength = Length - i;
-				_ = OnUnitAdding(unit, chartLength);
 
 				bool shouldUpdateMinimal = false, shouldUpdateMaximal = false;
 
@@ -112,6 +111,8 @@ namespace SolmeRel.Modules
 				// Min and Max go through IComparable, which compares by value only.
 				if (shouldUpdateMinimal) m_min = Units.Min();
 				if (shouldUpdateMaximal) m_max = Units.Max();
+				// The new unit is weighed against the remaining units, after the expired ones are gone.
+				_ = OnUnitAdding(unit, chartLength);
 			}
 
 			// add new unit
@@ -153,8 +154,8 @@ namespace SolmeRel.Modules
 			}
 			else
 			{
-				if (unit.value < m_min.value) shouldUpdateMinimal = true;
-				if (unit.value < m_max.value) shouldUpdateMaximal = true;
+				if (unit.value <= m_min.value) shouldUpdateMinimal = true;
+				if (unit.value >= m_max.value) shouldUpdateMaximal = true;
 			}
 
 			return unit;
@@ -176,9 +177,10 @@ namespace SolmeRel.Modules
 
 			while (enumerator.MoveNext())
 				if (enumerator.Current.time >= time)
+				{
+					yield return enumerator.Current;
 					break;
-
-			yield return enumerator.Current;
+				}
 
 			while (enumerator.MoveNext())
 				yield return enumerator.Current;
@@ -212,19 +214,23 @@ namespace SolmeRel.Modules
 
 			// from
 			//==========
-			if (from.Ticks == DateTime.MinValue.Ticks)
+			// The MinValue sentinel starts at the first unit, so nothing is skipped.
+			if (from.Ticks != DateTime.MinValue.Ticks)
 				while (enumerator.MoveNext())
 				{
 					if (enumerator.Current.time >= from)
 					{
-						yield return enumerator.Current;
+						if (enumerator.Current.time <= to)
+							yield return enumerator.Current;
 						break;
 					}
 				}
 
 			// to
 			//========
-			if (from.Ticks == DateTime.MaxValue.Ticks)
+			// The MaxValue sentinel yields every remaining unit; a range that ends before it
+			// starts yields nothing more.
+			if (to >= from)
 				while (enumerator.MoveNext())
 				{
 					if (enumerator.Current.time > to)

@@ -106,10 +106,9 @@ namespace SolmeRel.Modules
             var diff = current - calculatedPoint;
 
             Axis axis = DragAxis;
-            // Vertical is 0, so this test is true for both Vertical and Horizontal.
-            if ((axis & Axis.Vertical) == 0)
+            // Vertical is 0, so it is compared for equality rather than tested as a flag.
+            if (axis == Axis.Vertical)
                 _transform.Y = diff.Y;
-            // Horizontal also sets X, since the test above already set Y.
             if (axis.HasFlag(Axis.Horizontal))
                 _transform.X = diff.X;
 
@@ -144,7 +143,7 @@ namespace SolmeRel.Modules
 
                     Cursor cursor =
                         (axis & Axis.Horizontal) == 0 ? (axis & Axis.Vertical) == 0 ? Cursors.SizeNS : Cursors.SizeWE :
-                        (axis & Axis.Horizontal) == Axis.Horizontal ? _defaultCursor :
+                        (axis & Axis.Horizontal) == Axis.Horizontal ? Cursors.SizeWE :
                         throw Exception_BothAxisUsageIsNotSupported;
 
                     base.Cursor = cursor;
@@ -233,7 +232,7 @@ namespace SolmeRel.Modules
                 return false;
 
             Axis axis = DragAxis;
-            if ((axis & Axis.Vertical) == 0)
+            if (axis == Axis.Vertical)
                 return Math.Abs(_transform.Y) >= _draggingElement.ActualHeight;
 
             if ((axis & Axis.Horizontal) == Axis.Horizontal)

@@ -21,8 +21,9 @@ namespace SolmeRel.Modules
             var m = Text.Margin;
             double xNew = m.Left - (e.Delta * 0.5);
             // Scrolls the text sideways by half the wheel delta, kept between its start and the
-            // point where its right end meets the item's right edge.
-            xNew = Math.Clamp(xNew, -(Text.ActualWidth - this.ActualWidth), 0);
+            // point where its right end meets the item's right edge; a text narrower than the item
+            // stays at its start.
+            xNew = Math.Clamp(xNew, Math.Min(-(Text.ActualWidth - this.ActualWidth), 0), 0);
             m.Left = xNew;
             Text.Margin = m;
         }
