@@ -15,7 +15,8 @@ namespace SolmeRel.Controls
             typeof(Brush),
             typeof(ThemedWindow),
             new PropertyMetadata(
-                new SolidColorBrush(Color.FromArgb(0xFF, 0xEE, 0xEE, 0xEE))
+                new SolidColorBrush(Color.FromArgb(0xFF, 0xEE, 0xEE, 0xEE)),
+                (d, _) => ((ThemedWindow)d).UpdateThemeBackgroundColor()
             )
         );
 
@@ -37,7 +38,8 @@ namespace SolmeRel.Controls
             typeof(Brush),
             typeof(ThemedWindow),
             new PropertyMetadata(
-                new SolidColorBrush(Color.FromArgb(0xFF, 0x20, 0x20, 0x20))
+                new SolidColorBrush(Color.FromArgb(0xFF, 0x20, 0x20, 0x20)),
+                (d, _) => ((ThemedWindow)d).UpdateThemeBackgroundColor()
             )
         );
 
@@ -53,11 +55,12 @@ namespace SolmeRel.Controls
 
         public ThemedWindow()
         {
-            // Static event subscription keeps every window reachable from Theme and is never
-            // removed in the shown code.
+            // The static event would keep the window reachable from Theme, so it is removed when
+            // the window closes.
             Theme.Changed += Theme_Changed;
-            // Runs before any XAML or caller sets the brush properties, so the first paint uses
-            // the registered defaults until the next theme change.
+            Closed += (_, _) => Theme.Changed -= Theme_Changed;
+            // Runs before any XAML or caller sets the brush properties; setting either brush later
+            // applies it again.
             UpdateThemeBackgroundColor();
         }
 

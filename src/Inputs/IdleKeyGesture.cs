@@ -139,7 +139,8 @@ namespace SolmeRel.Inputs
             uie.MouseLeftButtonDown -= ChangeFocusOnMouse;
             uie.MouseLeftButtonDown += ChangeFocusOnMouse;
 
-            void ChangeFocusOnMouse(object sender, MouseButtonEventArgs args) => Keyboard.Focus(element);
+            // Static, so every call names the same handler and the removal above finds it.
+            static void ChangeFocusOnMouse(object sender, MouseButtonEventArgs args) => Keyboard.Focus(GetDefaultFocusElement((UIElement)sender));
         }
 
         private static void OnPropertyChanged_InterruptsKeyBindings(DependencyObject sender, DependencyPropertyChangedEventArgs e)

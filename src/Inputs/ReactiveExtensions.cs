@@ -50,9 +50,10 @@ namespace SolmeRel.Inputs
 
             publisher.PropertyChanged += (s, e) =>
             {
-                CallbackList callbacks = null;
+                Action[] callbacks = null;
 
-                // Only the lookup is locked; the callbacks run after the lock is released.
+                // The lookup and a copy of the list are taken under the lock; the callbacks run
+                // after the lock is released, so a callback may subscribe again.
                 lock (SyncLock)
                 {
                     if (!Subscriptions[publisher].ContainsKey(e.PropertyName))
@@ -60,7 +61,7 @@ namespace SolmeRel.Inputs
                         return;
                     }
 
-                    callbacks = Subscriptions[publisher][e.PropertyName];
+                    callbacks = Subscriptions[publisher][e.PropertyName].ToArray();
                 }
 
                 foreach (Action action in callbacks)

@@ -225,7 +225,8 @@ public sealed class AppUpdateService : IDisposable
                 AppLog.Warning("Update", "The update could not be downloaded", ex);
             }
 
-            _telemetry?.Track("download_failed", offer.Version.ToString(), "network");
+            _telemetry?.Track("download_failed", offer.Version.ToString(),
+                ex is InvalidDataException or CryptographicException ? "verification" : "network");
             return false;
         }
     }

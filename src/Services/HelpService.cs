@@ -143,7 +143,7 @@ public static class HelpService
                 continue;
 
             if (KeyAlreadyPresent())
-                return;
+                continue;
 
             HelpItems.Add(new HelpServiceItem(key)
             {

@@ -61,26 +61,26 @@ namespace SolmeRel.Styles
                                                                                                   (int) Math.Round(window.Top + window.ActualHeight * 0.5))).WorkingArea;
 
             // The far edges are clamped first and the near edges after. A window larger than the
-            // area ends up at 0, so its top-left stays visible.
-            if (window.Left + width > screenRect.Width)
+            // area ends up at the area's left and top edges, so its top-left stays visible.
+            if (window.Left + width > screenRect.Right)
             {
-                window.Left = screenRect.Width - width;
+                window.Left = screenRect.Right - width;
             }
 
-            if (window.Left < 0)
+            if (window.Left < screenRect.Left)
             {
-                window.Left = 0;
+                window.Left = screenRect.Left;
             }
 
-            if (window.Top + height > screenRect.Height)
+            if (window.Top + height > screenRect.Bottom)
             {
-                window.Top = screenRect.Height - height;
+                window.Top = screenRect.Bottom - height;
             }
 
 
-            if (window.Top < 0)
+            if (window.Top < screenRect.Top)
             {
-                window.Top = 0;
+                window.Top = screenRect.Top;
             }
 
             return layout;

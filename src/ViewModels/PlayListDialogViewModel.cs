@@ -220,15 +220,17 @@ public sealed partial class PlayListDialogViewModel : ObservableObject
 	{
 		Name = name;
 
-		// Null fields of the incoming data take the defaults set by the parameterless constructor,
-		// which always runs first. These defaults are written into the caller's object.
-		data.Format ??= LocalData.Format;
-		data.Interface ??= LocalData.Interface;
-		data.SrtMode ??= LocalData.SrtMode;
+		// The dialog edits a copy, so the caller's object changes only when To writes it back.
+		var copy = new MediaData();
+		copy.Overwrite(data);
 
-		// The dialog keeps the caller's instance rather than a copy, so every edit through the
-		// properties below changes it directly.
-		LocalData = data;
+		// Null fields of the incoming data take the defaults set by the parameterless constructor,
+		// which always runs first.
+		copy.Format ??= LocalData.Format;
+		copy.Interface ??= LocalData.Interface;
+		copy.SrtMode ??= LocalData.SrtMode;
+
+		LocalData = copy;
 
 		return this;
 	}

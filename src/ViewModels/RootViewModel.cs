@@ -115,8 +115,7 @@ namespace SolmeRel.ViewModels
         internal static void EnterFullscreen()
         {
             var window = Application.Current.MainWindow;
-            // Resize is disabled on both entering and leaving fullscreen, so the window stays
-            // non-resizable afterwards.
+            // Resize is disabled while fullscreen and enabled again on leaving it.
             window.ResizeMode = ResizeMode.NoResize;
 
             if (window.WindowState is WindowState.Normal)
@@ -129,7 +128,7 @@ namespace SolmeRel.ViewModels
         internal static void ExitFullscreen()
         {
             var window = Application.Current.MainWindow;
-            window.ResizeMode = ResizeMode.NoResize;
+            window.ResizeMode = ResizeMode.CanResize;
 
             if (window.WindowState is WindowState.Maximized)
             {

@@ -28,6 +28,10 @@ namespace SolmeRel.ViewModels
 
         private long m_UpdateTick;
 
+        private readonly Action<MediaOpenedEventArgs> m_OnMediaChanged;
+        private readonly Action<RenderingVideoEventArgs> m_OnRenderingVideo;
+        private readonly Action m_OnMediaClosed;
+
         #endregion
 
 
@@ -36,20 +40,25 @@ namespace SolmeRel.ViewModels
 
         /// <summary>
         /// These are static events, so each instance stays subscribed until the handlers are
-        /// removed.
+        /// removed. The handlers reach the instance through a weak reference, so a discarded
+        /// model is collected and its finalizer removes them.
         /// </summary>
         public VisualisationModel(RootViewModel model) : base(model)
         {
-            MediaManager.OnMediaChanged += MediaManager_OnMediaChanged;
-            MediaManager.OnMediaRenderingVideo += MediaManager_RenderingVideo;
-            MediaManager.OnMediaClosed += MediaManager_OnMediaClosed;
+            var self = new WeakReference<VisualisationModel>(this);
+            m_OnMediaChanged = args => { if (self.TryGetTarget(out var it)) it.MediaManager_OnMediaChanged(args); };
+            m_OnRenderingVideo = args => { if (self.TryGetTarget(out var it)) it.MediaManager_RenderingVideo(args); };
+            m_OnMediaClosed = () => { if (self.TryGetTarget(out var it)) it.MediaManager_OnMediaClosed(); };
+            MediaManager.OnMediaChanged += m_OnMediaChanged;
+            MediaManager.OnMediaRenderingVideo += m_OnRenderingVideo;
+            MediaManager.OnMediaClosed += m_OnMediaClosed;
         }
 
         ~VisualisationModel()
         {
-            MediaManager.OnMediaChanged -= MediaManager_OnMediaChanged;
-            MediaManager.OnMediaRenderingVideo -= MediaManager_RenderingVideo;
-            MediaManager.OnMediaClosed -= MediaManager_OnMediaClosed;
+            MediaManager.OnMediaChanged -= m_OnMediaChanged;
+            MediaManager.OnMediaRenderingVideo -= m_OnRenderingVideo;
+            MediaManager.OnMediaClosed -= m_OnMediaClosed;
         }
 
         #endregion

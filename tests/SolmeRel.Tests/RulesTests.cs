@@ -62,5 +62,11 @@ public partial class RulesTests
         Assert.Equal((3, 2), (first, second));
         watched.Other = "y";
         Assert.Equal((3, 3), (first, second));
+
+        // A callback that subscribes again while a change is being handled does not break the loop.
+        var third = 0;
+        watched.WhenChanged(() => { if (watched.Other == "z") watched.WhenChanged(() => third++, nameof(Watched.Other)); }, nameof(Watched.Other));
+        watched.Other = "z";
+        Assert.Equal((4, 1), (second, third));
     }
 }
