@@ -214,9 +214,10 @@ public sealed class AppUpdateService : IDisposable
         }
         catch (Exception ex) when (ex is not OperationCanceledException)
         {
-            // Verification failures are logged as errors. All other failures are logged as
-            // warnings.
-            if (ex is InvalidDataException or CryptographicException)
+            // Verification failures are logged as errors and reported as such. All other failures
+            // are logged as warnings and reported as network errors.
+            var unverified = ex is InvalidDataException or CryptographicException;
+            if (unverified)
             {
                 AppLog.Error("Update", "The downloaded update did not verify", ex);
             }
@@ -225,8 +226,7 @@ public sealed class AppUpdateService : IDisposable
                 AppLog.Warning("Update", "The update could not be downloaded", ex);
             }
 
-            _telemetry?.Track("download_failed", offer.Version.ToString(),
-                ex is InvalidDataException or CryptographicException ? "verification" : "network");
+            _telemetry?.Track("download_failed", offer.Version.ToString(), unverified ? "verification" : "network");
             return false;
         }
     }
