@@ -1,7 +1,6 @@
 using SolmeRel.Inputs;
 using SolmeRel.ViewModels;
 using System.Windows;
-using Unosquare.FFME;
 using Wpf.Ui.Controls;
 
 namespace SolmeRel.Controls
@@ -23,13 +22,10 @@ namespace SolmeRel.Controls
                 try
                 {
                     // Validate signals a bad entry by throwing, so the dialog stays open and the
-                    // message box shows the text; the result and reload below run only after it
-                    // passes.
+                    // message box shows the text; the result below is set only after it passes.
+                    // The dialog edits a copy: the caller writes it back and reopens the stream.
                     vm.Validate();
                     DialogResult = true;
-                    // The reload task is discarded, so the dialog closes without waiting and a
-                    // failure there never reaches this catch.
-                    _ = MediaManager.ReloadAssociatedMedia(vm.LocalData);
                     Close();
                 }
                 catch (Exception ex)

@@ -78,7 +78,8 @@ namespace SolmeRel.ViewModels {
             if(result.HasValue && result.Value) {
                 // Writes the dialog's edited values back into the selected entry. The list is
                 // persisted only when the dialog returns true; cancelling keeps the stored state.
-                // The dialog edits a copy, so the entry that plays is reopened once it holds the edits.
+                // The dialog edits a copy, so the entry that plays is reopened once it holds the
+                // edits; the reload task is discarded, so a failure there is not waited for.
                 dataContext.To(ref item);
                 _ = Unosquare.FFME.MediaManager.ReloadAssociatedMedia(item.Data);
                 ConfigurationService.Instance.SetPlayList(PlayList);
