@@ -118,7 +118,7 @@ namespace SolmeRel
 
 
         #region Private Declarations
-        private WindowSize layout = WindowSize.x480;
+        private WindowSize layout = WindowSizes.Default;
         public MainWindow()
         {
             InitializeComponent();

@@ -39,10 +39,7 @@ namespace SolmeRel.Modules
 		public readonly List<Unit> Units = [];
 		private bool m_dispatching;
 
-		/// <summary>
-		/// The default time frame is long.MaxValue ticks, which matches TimeFrame_Undefined.
-		/// </summary>
-		private TimeSpan m_timeFrame = TimeSpan.FromTicks(long.MaxValue);
+		private TimeSpan m_timeFrame = TimeSpan.FromTicks(TimeFrame_Undefined);
 		private Unit m_min = Unit.DefaultMinimal, m_max = Unit.DefaultMaximal;
 
 

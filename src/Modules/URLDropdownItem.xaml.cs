@@ -19,7 +19,7 @@ namespace SolmeRel.Modules
             base.OnPreviewMouseWheel(e);
 
             var m = Text.Margin;
-            double xNew = m.Left - (e.Delta * 0.5);
+            double xNew = m.Left - (e.Delta * Constants.DropdownScrollSpeed);
             // Scrolls the text sideways by half the wheel delta, kept between its start and the
             // point where its right end meets the item's right edge; a text narrower than the item
             // stays at its start.

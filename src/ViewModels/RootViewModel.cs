@@ -270,7 +270,7 @@ namespace SolmeRel.ViewModels
 
             // Holding Left Shift asks for a location; cancelling the dialog skips both the file
             // and the clipboard copy.
-            if (Keyboard.IsKeyDown(Key.LeftShift))
+            if (Keyboard.IsKeyDown(Constants.Key_ForceManualInput))
             {
                 var dialog = new SaveFileDialog
                 {
@@ -295,7 +295,7 @@ namespace SolmeRel.ViewModels
 
             // Holding Left Alt opens the snapshot folder; a failure to start Explorer is swallowed
             // so the capture itself still counts as done.
-            if (Keyboard.IsKeyDown(Key.LeftAlt))
+            if (Keyboard.IsKeyDown(Constants.Key_OpenSnapshotFolder))
             {
                 try
                 {
@@ -403,7 +403,7 @@ namespace SolmeRel.ViewModels
 
             // The user agent includes the assembly version when it is available, and it must be
             // set before Play builds MediaData with Configuration.UserAgent.
-            Configuration.UserAgent = version is null ? "SolmeRel" : "SolmeRel " + version.ToString();
+            Configuration.UserAgent = version is null ? Configuration.DefaultUserAgent : Configuration.DefaultUserAgent + " " + version.ToString();
 
             StreamFormats = new List<string>()
             {

@@ -108,9 +108,8 @@ namespace SolmeRel.ViewModels
         {
             DateTime now = DateTime.Now;
 
-            // 10000 * 1000 ticks of 100 ns is 10,000,000 ticks, one second, so PlayTimeSpan
-            // changes at most once a second however fast frames render.
-            if (now.Ticks - m_UpdateTick >= 1 * 1 * 10000 * 1000)
+            // PlayTimeSpan changes at most once a second however fast frames render.
+            if (now.Ticks - m_UpdateTick >= TimeSpan.TicksPerSecond)
             {
                 m_UpdateTick = now.Ticks;
 
