@@ -291,7 +291,6 @@ namespace SolmeRel
 
         private void OnMediaMessageLogged(object sender, MediaLogMessageEventArgs e)
         {
-            var verbosityLevel = e.MessageType;
         }
         #endregion
         private void TitleBar_HelpClicked(object sender, RoutedEventArgs e)

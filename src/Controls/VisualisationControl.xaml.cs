@@ -18,8 +18,7 @@ public partial class VisualisationControl : System.Windows.Controls.UserControl
     internal void ToggleBitrateChart(object sender, RoutedEventArgs args)
     {
         // Without a RootViewModel there is nothing to toggle, so the click does nothing.
-        var dataContext = this.DataContext as RootViewModel;
-        if(dataContext == null) return;
+        if (this.DataContext is not RootViewModel dataContext) return;
         // Only Visible turns into Collapsed; Hidden, Collapsed and any other value all turn into
         // Visible.
         dataContext.BitrateChartVisibility = dataContext.BitrateChartVisibility switch

@@ -385,7 +385,7 @@ namespace SolmeRel.Modules
             double minValue, double delta)
         {
             return new System.Drawing.Point(
-                (int)Math.Round(((double)(unit.time.Ticks - (DateTime.Now.Ticks - timeFrame)) / timeFrame) * width),
+                (int)Math.Round(((unit.time.Ticks - (DateTime.Now.Ticks - timeFrame)) / timeFrame) * width),
                 (int)Math.Round((1 - ((unit.value - minValue) / (delta == 0 ? 1 : delta))) * height)
             );
         }

@@ -148,8 +148,7 @@ public class ConfigurationService
             // Resolved once and cached in a static field shared by all instances.
             if (string.IsNullOrEmpty(cfgDirectory))
             {
-                string directory = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                directory = AppPaths.DataFolder;
+                string directory = AppPaths.DataFolder;
                 if (!System.IO.Directory.Exists(directory))
                 {
                     // A creation failure is ignored here. Save and Load then report the resulting

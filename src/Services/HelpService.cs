@@ -91,8 +91,7 @@ public static class HelpService
 
     private static void OnIsHandlingHelpChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-        var element = d as UIElement;
-        if (d is not UIElement)
+        if (d is not UIElement element)
             throw new Exception(nameof(IsHandlingHelpProperty) + " can only be attached to an " + nameof(UIElement) + "!");
         element.PreviewMouseMove += Element_PreviewMouseMove;
     }

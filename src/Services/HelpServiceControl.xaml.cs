@@ -40,12 +40,7 @@ namespace SolmeRel.Services
 
         void IHelpServiceControl.OnMouseMove(MouseEventArgs args)
         {
-            if (this is not IInputElement @this)
-            {
-                return;
-            }
-
-            var point = args.GetPosition(@this);
+            var point = args.GetPosition(this);
 
             // The indicator goes to the half the pointer is in, and the list to the opposite
             // corner, so the list does not sit under the pointer. The 0.5 factor splits the

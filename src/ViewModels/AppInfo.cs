@@ -10,11 +10,7 @@ public static class AppInfo
         ? $"{v.Major}.{v.Minor}.{v.Build}" : "?";
 
     /// <summary>Адрес страницы сайта для выбранного языка интерфейса.</summary>
-    public static string SiteUrl(string page)
-    {
-        var lang = LanguageService.Instance.CurrentLanguage;
-        return SiteUrl(page, lang);
-    }
+    public static string SiteUrl(string page) => SiteUrl(page, LanguageService.Instance.CurrentLanguage);
 
     /// <summary>Адрес страницы для явного языка; неизвестный язык → английская версия.</summary>
     public static string SiteUrl(string page, string language)

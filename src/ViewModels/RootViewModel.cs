@@ -141,14 +141,13 @@ namespace SolmeRel.ViewModels
         {
             var window = Application.Current.MainWindow;
             // Minimized and unknown states go to Normal, so toggling never produces Minimized.
-            var nextWindowState = window.WindowState switch
+            window.WindowState = window.WindowState switch
             {
                 WindowState.Normal => WindowState.Maximized,
                 WindowState.Maximized => WindowState.Normal,
                 WindowState.Minimized => WindowState.Normal,
                 _ => WindowState.Normal,
             };
-            window.WindowState = nextWindowState;
         }
 
         [RelayCommand]
@@ -156,14 +155,13 @@ namespace SolmeRel.ViewModels
         {
             // Hidden is treated like Collapsed, so one toggle from either makes the playlist
             // visible.
-            var nextPlayListVisibility = PlayListVisibility switch
+            PlayListVisibility = PlayListVisibility switch
             {
                 Visibility.Visible => Visibility.Collapsed,
                 Visibility.Hidden => Visibility.Visible,
                 Visibility.Collapsed => Visibility.Visible,
                 _ => Visibility.Visible,
             };
-            PlayListVisibility = nextPlayListVisibility;
         }
 
         [RelayCommand]
