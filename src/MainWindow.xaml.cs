@@ -126,7 +126,7 @@ namespace SolmeRel
             SnackbarService.Instance.SetSnackbarControl(RootSnackbar);
         }
         #endregion
-        #region Initializatio Of Properties
+        #region Initialization Of Properties
 
         /// <summary>
         /// Calling this again would attach every handler a second time.

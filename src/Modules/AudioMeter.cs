@@ -52,13 +52,13 @@ namespace SolmeRel.Modules
 			set => SetProperty(ref m_swapSides, value);
 		}
 
-		private bool m_Update;
+		private bool m_enabled;
 		public bool Enabled
 		{
-			get => m_Update;
+			get => m_enabled;
 			set
 			{
-				if (SetProperty(ref m_Update, value))
+				if (SetProperty(ref m_enabled, value))
 				{
 					if (value) AttachEvents();
 					else DetachEvents();
@@ -80,7 +80,7 @@ namespace SolmeRel.Modules
 
 			if (enabled)
 			{
-				m_Update = true;
+				m_enabled = true;
 				AttachEvents();
 			}
 		}

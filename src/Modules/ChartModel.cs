@@ -15,7 +15,7 @@ namespace SolmeRel.Modules
     /// </summary>
     public sealed class ChartModel : UserControl
     {
-        #region Depdendency Props
+        #region Dependency Props
 
         public static readonly DependencyProperty ChartKeyProperty =
             DependencyProperty.Register("ChartKey", typeof(string), typeof(ChartModel), new PropertyMetadata(string.Empty));
@@ -24,13 +24,13 @@ namespace SolmeRel.Modules
             DependencyProperty.Register("TimeFrame", typeof(double), typeof(ChartModel), new PropertyMetadata(10d));
 
         public static readonly DependencyProperty LineColorProperty =
-            DependencyProperty.Register("LineColor", typeof(Color), typeof(ChartModel), new PropertyMetadata(Parse2Media(System.Drawing.Color.Aquamarine)));
+            DependencyProperty.Register("LineColor", typeof(Color), typeof(ChartModel), new PropertyMetadata(ToMediaColor(System.Drawing.Color.Aquamarine)));
 
         public static readonly DependencyProperty AxisColorProperty =
-            DependencyProperty.Register("AxisColor", typeof(Color), typeof(ChartModel), new PropertyMetadata(Parse2Media(System.Drawing.Color.LightGray)));
+            DependencyProperty.Register("AxisColor", typeof(Color), typeof(ChartModel), new PropertyMetadata(ToMediaColor(System.Drawing.Color.LightGray)));
 
         public static readonly DependencyProperty SeparatorColorProperty =
-            DependencyProperty.Register("SeparatorColor", typeof(Color), typeof(ChartModel), new PropertyMetadata(Parse2Media(System.Drawing.Color.Gray)));
+            DependencyProperty.Register("SeparatorColor", typeof(Color), typeof(ChartModel), new PropertyMetadata(ToMediaColor(System.Drawing.Color.Gray)));
 
         /// <summary>
         /// The validate callback rejects values below 1, so ChartScale is always at least 1 and the
@@ -390,7 +390,7 @@ namespace SolmeRel.Modules
             );
         }
 
-        private static Color Parse2Media(System.Drawing.Color color)
+        private static Color ToMediaColor(System.Drawing.Color color)
         {
             return Color.FromArgb(color.A, color.R, color.G, color.B);
         }
