@@ -203,12 +203,11 @@ namespace SolmeRel.Modules
         }
         protected ListBoxItem? GetDragHander(object? source)
         {
-            if (source == null || source is not DependencyObject depObj)
+            if (source is not DependencyObject current)
                 return null;
 
             // Caps the walk up the visual tree; going past it throws rather than looping forever.
             const int maxDepth = 640;
-            DependencyObject current = depObj;
             int id = GroupID;
             for (int i = 0; i < maxDepth; ++i)
             {

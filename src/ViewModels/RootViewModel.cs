@@ -183,8 +183,7 @@ namespace SolmeRel.ViewModels
         [RelayCommand]
         internal static async void SwitchAudioStream(object stream)
         {
-            var streamInfo = stream as StreamInfo;
-            if (streamInfo is not null)
+            if (stream is StreamInfo streamInfo)
             {
                 FFME.MediaManager.SelectedOptions.AudioStreamIndex = streamInfo.StreamIndex;
                 await FFME.MediaManager.SelectedMedia.ChangeMedia();
@@ -194,8 +193,7 @@ namespace SolmeRel.ViewModels
         [RelayCommand]
         internal static async void SwitchProgram(object program)
         {
-            var programInfo = program as ProgramInfo;
-            if (programInfo is not null)
+            if (program is ProgramInfo programInfo)
             {
                 // A program is switched only when it has both a video and an audio stream;
                 // otherwise the current selection is left unchanged.
